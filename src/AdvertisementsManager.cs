@@ -400,6 +400,16 @@ public class AdvertisementsManager : MonoBehaviour {
     shouldRewardUser = true;
   }
 
+  void Update()
+  {
+    // AdMob raises OnAdRewarded off the main thread, so the reward is given here, on the main thread.
+    if (shouldRewardUser)
+    {
+      shouldRewardUser = false;
+      Reward();
+    }
+  }
+
   bool ShowAdmobRewardedVideo_1()
   {
     if (adMob_RewardedVideo_1.IsLoaded())

@@ -106,10 +106,13 @@ public class JobsTests : IDisposable
     Assert.Equal(0f, game.textLoading.alpha);
   }
 
-  // Two videos in a row: each watched to its end gives 50 coins once, and the next one loads.
+  // Two videos in a row: each watched to its end gives 50 coins once, and the next one loads. Heyzap's,
+  // then AdMob's where Heyzap has none.
   [Theory]
   [InlineData("", "close", 100)]
   [InlineData("", "skip", 0)]
+  [InlineData("heyzapPublisherID=", "close", 100)]
+  [InlineData("heyzapPublisherID=", "skip", 0)]
   public void RewardedVideoGivesFiftyCoinsForEachVideoWatchedToItsEnd(string fields, string end, int coins)
   {
     Game game = Play(fields + " wait:0.1 ShowRewardedVideo " + end + " wait:0.1 ShowRewardedVideo " + end + " wait:0.1");
