@@ -38,6 +38,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
   //BANNER
   private BannerView adMob_Banner;
+  private bool isAdMobBannerShown;
 
   //APPNEXT
   private appnext.Interstitial appNext_Interstitial;
@@ -428,8 +429,8 @@ public class AdvertisementsManager : MonoBehaviour {
     AdRequest request = new AdRequest.Builder().Build();
     adMob_Banner.LoadAd(request);
 
-    // The banner is hidden right after the load request and again when it finishes loading. It
-    // only appears where OnLevelFinishedLoading calls ShowAdMobBanner.
+    // The banner is hidden right after the load request and again when it finishes loading, unless
+    // ShowAdMobBanner was called. It only appears where OnLevelFinishedLoading calls ShowAdMobBanner.
     adMob_Banner.Hide();
     //Callback event handlers
     adMob_Banner.OnAdLoaded += AdMob_Banner_OnAdLoaded;
@@ -444,17 +445,20 @@ public class AdvertisementsManager : MonoBehaviour {
   void AdMob_Banner_OnAdLoaded(object sender, System.EventArgs e)
   {
     // Keeps a banner that finishes loading hidden until a scene asks for it.
-    adMob_Banner.Hide();
+    if (!isAdMobBannerShown)
+      adMob_Banner.Hide();
   }
 
 
   public void ShowAdMobBanner()
   {
+    isAdMobBannerShown = true;
     adMob_Banner.Show();
   }
 
   public void HideAdMobBanner()
   {
+    isAdMobBannerShown = false;
     adMob_Banner.Hide();
   }
 
@@ -503,6 +507,7 @@ public class AdvertisementsManager : MonoBehaviour {
     if (facebook_Interstitial_1 != null)
     {
       facebook_Interstitial_1.Dispose();
+      isFacebookInterstitial_1_Loaded = false;
     }
   }
 
@@ -547,6 +552,7 @@ public class AdvertisementsManager : MonoBehaviour {
     if (facebook_Interstitial_2 != null)
     {
       facebook_Interstitial_2.Dispose();
+      isFacebookInterstitial_2_Loaded = false;
     }
   }
 
@@ -598,6 +604,7 @@ public class AdvertisementsManager : MonoBehaviour {
     if (facebook_Interstitial_3 != null)
     {
       facebook_Interstitial_3.Dispose();
+      isFacebookInterstitial_3_Loaded = false;
     }
   }
 
@@ -647,6 +654,7 @@ public class AdvertisementsManager : MonoBehaviour {
     if (facebook_Interstitial_4 != null)
     {
       facebook_Interstitial_4.Dispose();
+      isFacebookInterstitial_4_Loaded = false;
     }
   }
 
@@ -696,6 +704,7 @@ public class AdvertisementsManager : MonoBehaviour {
     if (facebook_Interstitial_5 != null)
     {
       facebook_Interstitial_5.Dispose();
+      isFacebookInterstitial_5_Loaded = false;
     }
   }
 
@@ -745,6 +754,7 @@ public class AdvertisementsManager : MonoBehaviour {
     if (facebook_Interstitial_6 != null)
     {
       facebook_Interstitial_6.Dispose();
+      isFacebookInterstitial_6_Loaded = false;
     }
   }
 
@@ -794,6 +804,7 @@ public class AdvertisementsManager : MonoBehaviour {
     if (facebook_Interstitial_7 != null)
     {
       facebook_Interstitial_7.Dispose();
+      isFacebookInterstitial_7_Loaded = false;
     }
   }
   #endregion Facebook

@@ -149,6 +149,13 @@ public class JobsTests : IDisposable
     Assert.NotNull(Phone.Banner);
   }
 
+  [Fact]
+  public void BannerThatLoadsAfterTheSceneAskedForItStaysShown()
+  {
+    Play("scene:MiniGames wait:0.1");
+    Assert.Equal("AdMob banner AdMobBannerID", Phone.Banner);
+  }
+
   // The second case reads the ads list from the backup URL.
   [Theory]
   [InlineData("")]
@@ -188,6 +195,6 @@ public class JobsTests : IDisposable
   {
     Play("wait:0.1 scene:MiniGames DestroyInterstitials ShowPlayInterstitial ShowMiniGamesExitInterstitial");
     Assert.Null(Phone.Banner);
-    Assert.Empty(Phone.Screen);
+    Assert.Equal(new[] { "Heyzap interstitial heyzapPublisherID", "AppNext interstitial AppNextInterstitialID" }, Phone.Screen);
   }
 }
