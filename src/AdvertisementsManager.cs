@@ -167,7 +167,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
     AdRequest request = new AdRequest.Builder().Build();
     adMob_Interstitial_1.LoadAd(request);
-    adMob_Interstitial_1.OnAdClosed += AdMob_Insterstitial_1_OnAdClosed;
+    adMob_Interstitial_1.OnAdClosed += AdMob_Interstitial_1_OnAdClosed;
   }
 
   bool ShowAdmobInterstitial_1()
@@ -194,7 +194,7 @@ public class AdvertisementsManager : MonoBehaviour {
     }
   }
 
-  void AdMob_Insterstitial_1_OnAdClosed(object sender, System.EventArgs e)
+  void AdMob_Interstitial_1_OnAdClosed(object sender, System.EventArgs e)
   {
     // Each AdMob interstitial is shown once. Closing it destroys it and requests a new one, which
     // also attaches the close handler to the new object.
@@ -210,7 +210,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
     AdRequest request = new AdRequest.Builder().Build();
     adMob_Interstitial_2.LoadAd(request);
-    adMob_Interstitial_2.OnAdClosed += AdMob_Insterstitial_2_OnAdClosed;
+    adMob_Interstitial_2.OnAdClosed += AdMob_Interstitial_2_OnAdClosed;
   }
 
   bool ShowAdmobInterstitial_2()
@@ -236,7 +236,7 @@ public class AdvertisementsManager : MonoBehaviour {
     }
   }
 
-  void AdMob_Insterstitial_2_OnAdClosed(object sender, System.EventArgs e)
+  void AdMob_Interstitial_2_OnAdClosed(object sender, System.EventArgs e)
   {
     DestroyAdmobInterstitial_2();
     RequestAdmobInterstitial_2();
@@ -249,7 +249,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
     AdRequest request = new AdRequest.Builder().Build();
     adMob_Interstitial_3.LoadAd(request);
-    adMob_Interstitial_3.OnAdClosed += AdMob_Insterstitial_3_OnAdClosed;
+    adMob_Interstitial_3.OnAdClosed += AdMob_Interstitial_3_OnAdClosed;
   }
 
   bool ShowAdmobInterstitial_3()
@@ -275,7 +275,7 @@ public class AdvertisementsManager : MonoBehaviour {
     }
   }
 
-  void AdMob_Insterstitial_3_OnAdClosed(object sender, System.EventArgs e)
+  void AdMob_Interstitial_3_OnAdClosed(object sender, System.EventArgs e)
   {
     DestroyAdmobInterstitial_3();
     RequestAdmobInterstitial_3();
@@ -290,7 +290,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
     AdRequest request = new AdRequest.Builder().Build();
     adMob_Interstitial_4.LoadAd(request);
-    adMob_Interstitial_4.OnAdClosed += AdMob_Insterstitial_4_OnAdClosed;
+    adMob_Interstitial_4.OnAdClosed += AdMob_Interstitial_4_OnAdClosed;
   }
 
   bool ShowAdmobInterstitial_4()
@@ -316,7 +316,7 @@ public class AdvertisementsManager : MonoBehaviour {
     }
   }
 
-  void AdMob_Insterstitial_4_OnAdClosed(object sender, System.EventArgs e)
+  void AdMob_Interstitial_4_OnAdClosed(object sender, System.EventArgs e)
   {
     DestroyAdmobInterstitial_4();
     RequestAdmobInterstitial_4();
@@ -331,7 +331,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
     AdRequest request = new AdRequest.Builder().Build();
     adMob_Interstitial_5.LoadAd(request);
-    adMob_Interstitial_5.OnAdClosed += AdMob_Insterstitial_5_OnAdClosed;
+    adMob_Interstitial_5.OnAdClosed += AdMob_Interstitial_5_OnAdClosed;
   }
 
   bool ShowAdmobInterstitial_5()
@@ -357,7 +357,7 @@ public class AdvertisementsManager : MonoBehaviour {
     }
   }
 
-  void AdMob_Insterstitial_5_OnAdClosed(object sender, System.EventArgs e)
+  void AdMob_Interstitial_5_OnAdClosed(object sender, System.EventArgs e)
   {
     DestroyAdmobInterstitial_5();
     RequestAdmobInterstitial_5();
