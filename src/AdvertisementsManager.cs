@@ -134,7 +134,7 @@ public class AdvertisementsManager : MonoBehaviour {
     RequestAdmobInterstitial_4();
     RequestAdmobInterstitial_5();
 
-    RequestAdMobReward_1();
+    InitializeAdMobReward_1();
 
     RequestFacebookInterstitial_1();
     RequestFacebookInterstitial_2();
@@ -364,7 +364,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
   }
   //-------------------------------------------------------------------- ADMOB INTERSTITIAL Rewarded Video_1
-  void RequestAdMobReward_1()
+  void InitializeAdMobReward_1()
   {
 
     // The rewarded video uses the plugin's single shared instance, so unlike the interstitials it
