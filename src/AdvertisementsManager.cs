@@ -971,7 +971,7 @@ public class AdvertisementsManager : MonoBehaviour {
 
   IEnumerator StartAnimation()
   {
-    int currentAd = 0;
+    int adIndex = 0;
     while (true)
     {
       // do while the scene has banner
@@ -980,16 +980,16 @@ public class AdvertisementsManager : MonoBehaviour {
         iTween.ShakeScale(buttonCrossPromotion.gameObject, new Vector3(0.1f, 0.1f, 0.0f), 0.5f);
         // Wraps the index once it passes the last entry, so it stays between 0 and numberOfAds -
         // 1.
-        if (currentAd > numberOfAds - 1)
+        if (adIndex > numberOfAds - 1)
         {
-          currentAd = 0;
+          adIndex = 0;
         }
         buttonCrossPromotion.gameObject.SetActive(true);
-        // The local index picks an entry and then advances. The field of the same name keeps the
-        // AdClass now on the button, which OnButton_ShowCrossPromotionAd sends. With three ads the
+        // The index picks an entry and then advances. currentAd keeps the AdClass now on the
+        // button, which OnButton_ShowCrossPromotionAd sends. With three ads the
         // button shows entries 0, 1, 2, 0 and so on, one every three seconds.
-        this.currentAd = (AdClass)adList[currentAd++];
-        buttonCrossPromotion.image.sprite = this.currentAd.sprite;
+        currentAd = (AdClass)adList[adIndex++];
+        buttonCrossPromotion.image.sprite = currentAd.sprite;
       }
       yield return new WaitForSeconds(3);
     }
