@@ -8,14 +8,14 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// The jobs of shared/jobs.md, run through AdvertisementsManager as the example joins it. Each test
-/// starts a clean engine and phone, and saves its PlayerPrefs to a file of its own.
+/// What AdvertisementsManager does, run through it as the example joins it. Each test starts a clean
+/// engine and phone, and saves its PlayerPrefs to a file of its own.
 /// </summary>
-public class JobsTests : IDisposable
+public class AdvertisementsManagerTests : IDisposable
 {
   string prefs = Path.GetTempFileName();
 
-  public JobsTests()
+  public AdvertisementsManagerTests()
   {
     Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", prefs);
     Engine.Reset();
